@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Fireworks : MonoBehaviour {
+
+    public GameObject fireworks;
+
+    void startFireworks()
+    {
+        fireworks.SetActive(true);
+    }
+}
