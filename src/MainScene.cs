@@ -187,7 +187,14 @@ public class MainScene : MonoBehaviour {
 
         // Keeps the caller's array itself, not a copy.
         targets = _targets; 
-      
+
+        // The plants already here are re-seated on the new spots.
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            GameObject child = transform.GetChild(i).gameObject;
+            if (child.CompareTag("plant"))
+                refreshposition(child);
+        }
     }
 
     /// <summary>

@@ -55,6 +55,10 @@ public class MeshCreator : MonoBehaviour {
                 }
             }
 
+            // MainScene sets plants at world positions.
+            for (int i = 0; i < cc; i++)
+                _targets[i] = transform.TransformPoint(_targets[i]);
+            transform.parent.SendMessage("updateplanttargets", _targets);
         }
 
 
