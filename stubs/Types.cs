@@ -45,8 +45,8 @@ public struct Quaternion {
 }
 
 public struct Color {
-	public float r, g, b, a;
-	public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
+	public float r, g, b;
+	public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; }
 	public static Color white => new Color(1, 1, 1);
 	public static void RGBToHSV(Color c, out float h, out float s, out float v) {
 		float max = Math.Max(c.r, Math.Max(c.g, c.b)), d = max - Math.Min(c.r, Math.Min(c.g, c.b));
@@ -135,7 +135,7 @@ public class MeshCollider : Component {
 	}
 }
 
-public enum FontStyle { Normal, Bold }
+public enum FontStyle { Bold }
 
 public class GUIStyleState {
 	public Texture2D background;

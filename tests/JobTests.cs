@@ -57,6 +57,8 @@ public class JobTests {
         return addPlant(0);
     }
 
+    ShadowProjector projector => ms.ShadowPrj.GetComponent<ShadowProjector>();
+
     Material material(GameObject go) => go.GetComponent<Renderer>().material;
 
     bool drawn(string key) => Engine.controls.Any(c => c.label == Common.LM(key));
@@ -100,7 +102,7 @@ public class JobTests {
         arrange();
         Engine.click(Common.LM("plants"));
         Assert.Equal("PreviewScene", Common.sceneName);
-        Assert.False(main.activeSelf || ms.Anims.activeSelf || ms.ShadowPrj.GetComponent<ShadowProjector>().shadow.activeSelf);
+        Assert.False(main.activeSelf || ms.Anims.activeSelf || projector.shadow.activeSelf);
         string[] saved = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "arrangement.txt"));
         Assert.Contains(saved, l => l.StartsWith("plant fern 0 "));
         Assert.Contains(saved, l => l.StartsWith("container wide pot 1 "));
@@ -135,7 +137,7 @@ public class JobTests {
         near(new Vector3(was.x, spot[0].y, was.z), over.transform.position);
         Assert.Equal(2, outside.GetComponent<Plant>().targetindex);
         near(spot[2], outside.transform.position);
-        Assert.Contains(children("container")[0].GetComponent<Renderer>(), ms.ShadowPrj.GetComponent<ShadowProjector>().buffer.renderers);
+        Assert.Contains(children("container")[0].GetComponent<Renderer>(), projector.buffer.renderers);
     }
 
     [Fact]
@@ -240,20 +242,19 @@ public class JobTests {
         Assert.False(picked);
         Assert.Null(Common.pickedObj);
         Assert.Single(children("plant"));
-        Assert.DoesNotContain(picked.GetComponent<Renderer>(), ms.ShadowPrj.GetComponent<ShadowProjector>().buffer.renderers);
+        Assert.DoesNotContain(picked.GetComponent<Renderer>(), projector.buffer.renderers);
     }
 
     [Fact]
     public void Shadow_shows_hides_and_draws_the_pot_and_plants()
     {
         arrange();
-        ShadowProjector prj = ms.ShadowPrj.GetComponent<ShadowProjector>();
         ms.showShadow(false);
-        Assert.False(prj.shadow.activeSelf);
+        Assert.False(projector.shadow.activeSelf);
         ms.showShadow(true);
-        Assert.True(prj.shadow.activeSelf);
-        Assert.Equal(main.transform.childCount, prj.buffer.renderers.Count);
-        Assert.All(prj.buffer.renderers, r => Assert.Same(main.transform, r.transform.parent));
+        Assert.True(projector.shadow.activeSelf);
+        Assert.Equal(main.transform.childCount, projector.buffer.renderers.Count);
+        Assert.All(projector.buffer.renderers, r => Assert.Same(main.transform, r.transform.parent));
     }
 
     [Fact]
@@ -277,6 +278,6 @@ public class JobTests {
         arrange();
         main.SendMessage("showlib");
         Assert.Equal("CollectonScene", Common.sceneName);
-        Assert.False(ms.Anims.activeSelf || ms.ShadowPrj.GetComponent<ShadowProjector>().shadow.activeSelf);
+        Assert.False(ms.Anims.activeSelf || projector.shadow.activeSelf);
     }
 }
