@@ -18,7 +18,7 @@ public class Common : MonoBehaviour {
     public static int nEditIndex = -1;
     public static float fEditMin, fEditMax;
     public static int EditTarget;
-    static float fEditScale, fEditStartX, fEditDeta;
+    static float fEditScale, fEditStartX, fEditDelta;
 
     static Dictionary<string, string> labels = new Dictionary<string, string> {
         {"pot", "Pot"}, {"plants", "Plants"}, {"ambient", "Ambient"}, {"lum", "Brightness"}, {"sat", "Saturation"},
@@ -39,7 +39,7 @@ public class Common : MonoBehaviour {
         fEditMax = max;
         fEditScale = scale;
         fEditStartX = Input.mousePosition.x;
-        fEditDeta = 0;
+        fEditDelta = 0;
     }
 
     void Update()
@@ -49,12 +49,12 @@ public class Common : MonoBehaviour {
         if (Input.GetMouseButton(0))
         {
             // The drag as a share of the screen width, over the edit's range.
-            fEditDeta = (Input.mousePosition.x - fEditStartX) / Screen.width * (fEditMax - fEditMin) * fEditScale;
-            SendMessage("on_changing", fEditDeta);
+            fEditDelta = (Input.mousePosition.x - fEditStartX) / Screen.width * (fEditMax - fEditMin) * fEditScale;
+            SendMessage("on_changing", fEditDelta);
         }
         else
         {
-            SendMessage("on_changed", fEditDeta);
+            SendMessage("on_changed", fEditDelta);
             SendMessage("on_editfinished");
             nEditIndex = -1;
             bShowUI = true;

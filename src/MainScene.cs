@@ -812,32 +812,32 @@ public class MainScene : MonoBehaviour {
 
     }
 
-    void on_changing(float deta)
+    void on_changing(float delta)
     {
 
         int idx = Common.nEditIndex;
         // A zero step, or an index outside parms (0 to 20), is ignored.
-        if (deta == 0 || idx < 0 || idx > parms.Length - 1)
+        if (delta == 0 || idx < 0 || idx > parms.Length - 1)
         {
             return;
         }
 
-        // For the light, deta is a step. The slot holds it only for UpdateState, then returns to
+        // For the light, delta is a step. The slot holds it only for UpdateState, then returns to
         // 0, so the rotation accumulates in the transform and not in parms.
         if (curediting == 1 || curediting == 4)
         {
-            lstchangingval = deta;
+            lstchangingval = delta;
             parms[idx] = lstchangingval;
             UpdateState();
             parms[idx] = 0;
         }
         else
         {
-            // For colours, deta is an offset from the value at the start of the edit. The clamped
+            // For colours, delta is an offset from the value at the start of the edit. The clamped
             // result is previewed, then the slot is restored, so each call measures from the same
             // starting value.
             float valorg = parms[idx];
-            float val = valorg + deta;
+            float val = valorg + delta;
 
             lstchangingval = Mathf.Clamp(val, Common.fEditMin, Common.fEditMax);
             parms[idx] = lstchangingval;
@@ -846,7 +846,7 @@ public class MainScene : MonoBehaviour {
         }
     }
 
-    void on_changed(float deta) 
+    void on_changed(float delta) 
     {
         int idx = Common.nEditIndex;
         if ( idx < 0 || idx > parms.Length - 1)
