@@ -66,38 +66,38 @@ public class MainScene : MonoBehaviour {
     void Start()
     {
 
-        // Example: a height of 1080 gives log2 ≈ 10.08, so fspd 0 and mif 1; a height of 2160
-        // gives fspd 1 and mif 2.
-        float fspd=Mathf.Floor(Mathf.Log((float)Screen.height,2)-10);
-        float mif = Mathf.Pow(2, fspd);
-        Debug.Log("power2 "+mif);
+        // Example: a height of 1080 gives log2 ≈ 10.08, so scalepower 0 and uiscale 1; a height of 2160
+        // gives scalepower 1 and uiscale 2.
+        float scalepower=Mathf.Floor(Mathf.Log((float)Screen.height,2)-10);
+        float uiscale = Mathf.Pow(2, scalepower);
+        Debug.Log("power2 "+uiscale);
 
-        if (mif < 1)
-            mif = 1;
-        else if (mif >4)
-            mif = 4;
+        if (uiscale < 1)
+            uiscale = 1;
+        else if (uiscale >4)
+            uiscale = 4;
 
 
-        // mif is always 1 from here, so the sizes below take their base values (UISIZE_SP 32,
+        // uiscale is always 1 from here, so the sizes below take their base values (UISIZE_SP 32,
         // UISIZE_MD 64, UISIZE_SLDW 250) and the else branch below loads the textures.
-        mif = 1;
+        uiscale = 1;
 
-        UISIZE_SP =(int)(32 * mif);
-        UISIZE_LT = (int)(40 * mif);
-        UISIZE_SM = (int)(50*mif);
-        UISIZE_MD = (int)(64*mif); 
-        UISIZE_BG = (int)(80 * mif);
-        UISIZE_SLDW = (int)(250*mif);
-        UISIZE_FONT1 = (int)(16 * mif);
-        UISIZE_FONT2 = (int)(32 * mif);
+        UISIZE_SP =(int)(32 * uiscale);
+        UISIZE_LT = (int)(40 * uiscale);
+        UISIZE_SM = (int)(50*uiscale);
+        UISIZE_MD = (int)(64*uiscale); 
+        UISIZE_BG = (int)(80 * uiscale);
+        UISIZE_SLDW = (int)(250*uiscale);
+        UISIZE_FONT1 = (int)(16 * uiscale);
+        UISIZE_FONT2 = (int)(32 * uiscale);
 
 
 
 
         Debug.Log( UISIZE_LT+","+UISIZE_SM+","+UISIZE_MD+","+ UISIZE_BG );
 
-        // The 2048 variants are loaded only when mif is at least 2.
-        if (mif >= 2)
+        // The 2048 variants are loaded only when uiscale is at least 2.
+        if (uiscale >= 2)
         {
             ui_norm0 = Resources.Load("norm0_2048") as Texture2D;
             ui_norm = Resources.Load("norm_2048") as Texture2D;
