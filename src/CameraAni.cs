@@ -5,7 +5,7 @@ public class CameraAni : MonoBehaviour {
 
 	GameObject mainscene;
 	bool bstartshow = false;
-	Vector3 rotcenter = Vector3.zero + Vector3.up * 2.0f;
+	Vector3 rotcenter = Vector3.up * 2.0f;
 	float targetPosY = 3.0f;
 	void Start () {
 	}

@@ -68,7 +68,7 @@ public class MainScene : MonoBehaviour {
 
         // Example: a height of 1080 gives log2 ≈ 10.08, so scalepower 0 and uiscale 1; a height of 2160
         // gives scalepower 1 and uiscale 2.
-        float scalepower=Mathf.Floor(Mathf.Log((float)Screen.height,2)-10);
+        float scalepower=Mathf.Floor(Mathf.Log(Screen.height,2)-10);
         float uiscale = Mathf.Pow(2, scalepower);
         Debug.Log("power2 "+uiscale);
 
@@ -209,8 +209,7 @@ public class MainScene : MonoBehaviour {
         {
 
             int r=UnityEngine.Random.Range(0,targets.Length);
-            Vector3 position = targets[r];
-            go.transform.position = position;
+            go.transform.position = targets[r];
             go.GetComponent<Plant>().targetindex = r;
         }
     }
@@ -735,8 +734,8 @@ public class MainScene : MonoBehaviour {
 					GUI.skin.button.normal.textColor = new Color(0.25f,0.25f,0.25f);
 					GUI.skin.button.normal.background =MainScene.ui_norm;
 				}
-                // Example at height 720 with UISIZE_BG 80: 720 - 64 - 240 = 416.
-                yy = Screen.height - 64 - (int)(UISIZE_BG * 3);
+                // Example at height 720 with UISIZE_MD 64 and UISIZE_BG 80: 720 - 64 - 240 = 416.
+                yy = Screen.height - UISIZE_MD - UISIZE_BG * 3;
                 if (GUI.Button(new Rect(UISIZE_SP, yy, UISIZE_MD, UISIZE_MD), Common.LM("delete")))
                 {
                     // Detached before the deferred Destroy, so the childCount check for Anims and
@@ -837,9 +836,8 @@ public class MainScene : MonoBehaviour {
             // result is previewed, then the slot is restored, so each call measures from the same
             // starting value.
             float valorg = parms[idx];
-            float val = valorg + delta;
 
-            lstchangingval = Mathf.Clamp(val, Common.fEditMin, Common.fEditMax);
+            lstchangingval = Mathf.Clamp(valorg + delta, Common.fEditMin, Common.fEditMax);
             parms[idx] = lstchangingval;
             UpdateState();
             parms[idx] = valorg;

@@ -28,7 +28,7 @@ public class MeshCreator : MonoBehaviour {
         }
       
 
-        int targetcnt = PMDLL.gettargetcnt(); ;
+        int targetcnt = PMDLL.gettargetcnt();
 
         if (targetcnt > 0)
         {
@@ -41,8 +41,7 @@ public class MeshCreator : MonoBehaviour {
             PMDLL.getTargets(_targets);
 
 
-            int cc = targetcnt;
-            for (int i = 0; i<cc; i++)
+            for (int i = 0; i<targetcnt; i++)
             {
                 if (i < transform.childCount)
                 {
@@ -56,7 +55,7 @@ public class MeshCreator : MonoBehaviour {
             }
 
             // MainScene sets plants at world positions.
-            for (int i = 0; i < cc; i++)
+            for (int i = 0; i < targetcnt; i++)
                 _targets[i] = transform.TransformPoint(_targets[i]);
             transform.parent.SendMessage("updateplanttargets", _targets);
         }
