@@ -478,13 +478,13 @@ public class MainScene : MonoBehaviour {
             }
 
 
-            GUI.skin.horizontalSliderThumb.normal.background =MainScene. ui_sliderthumb;
-            GUI.skin.horizontalSliderThumb.hover.background =MainScene. ui_sliderthumb_h;
-            GUI.skin.horizontalSliderThumb.active.background =MainScene. ui_sliderthumb_h;
+            GUI.skin.horizontalSliderThumb.normal.background = MainScene.ui_sliderthumb;
+            GUI.skin.horizontalSliderThumb.hover.background = MainScene.ui_sliderthumb_h;
+            GUI.skin.horizontalSliderThumb.active.background = MainScene.ui_sliderthumb_h;
 
             GUI.skin.horizontalSliderThumb.fixedHeight = 16;
             GUI.skin.horizontalSliderThumb.fixedWidth = 16;
-            GUI.skin.horizontalSlider.normal.background =MainScene. ui_sliderthumb;
+            GUI.skin.horizontalSlider.normal.background = MainScene.ui_sliderthumb;
 
 
 
