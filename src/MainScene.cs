@@ -66,8 +66,8 @@ public class MainScene : MonoBehaviour {
     void Start()
     {
 
-        // Example: a height of 1080 gives log2 ≈ 10.08, so scalepower 0 and uiscale 1; a height of 2160
-        // gives scalepower 1 and uiscale 2.
+        // Example: a height of 1080 gives log2 ≈ 10.08, so scalepower 0 and uiscale 1; a height
+        // of 2160 gives scalepower 1 and uiscale 2.
         float scalepower=Mathf.Floor(Mathf.Log(Screen.height,2)-10);
         float uiscale = Mathf.Pow(2, scalepower);
         Debug.Log("power2 "+uiscale);
